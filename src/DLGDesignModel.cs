@@ -1,5 +1,4 @@
 using com.quavanex.alsavel.codegen.Dialog.Model.ComponentModel;
-using DSxDevVSDComponentModelItf;
 
 using System;
 using System.Collections.Generic;

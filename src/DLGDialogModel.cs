@@ -2,14 +2,12 @@ using System;
 
 using System.Windows.Forms;
 
-using DSxDevVSDDotNetTesterBase.ServiceInterface;
 
 using com.quavanex.alsavel.codegen.Dialog.Interfaces;
 
 using com.quavanex.alsavel.codegen.Dialog.Model.ComponentModel;
 using com.quavanex.alsavel.codegen.Dialog.Model.PropertiesEditor;
 
-using DSxDevVSDComponentModelItf;
 
 namespace com.quavanex.alsavel.codegen.Dialog.Model
 {

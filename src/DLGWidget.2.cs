@@ -1,6 +1,5 @@
 using System;
 using System.Xml.Serialization;
-using com.quavanex.alsavel.codegen.Infra.Common.VSDImage;
 using com.quavanex.alsavel.codegen.Dialog.Model.PropertiesEditor;
 namespace com.quavanex.alsavel.codegen.Dialog.Model
 {

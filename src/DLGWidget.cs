@@ -5,7 +5,6 @@ using com.quavanex.alsavel.codegen.Dialog.Model.ComponentModel;
 using com.quavanex.alsavel.codegen.Dialog.Interfaces;
 using com.quavanex.alsavel.codegen.Infra.Interfaces;
 using com.quavanex.alsavel.codegen.Infra.Interfaces.ComponentModel;
-using com.quavanex.alsavel.codegen.Dialog.Model.Behaviors;
 using System.Collections.Generic;
 
 namespace com.quavanex.alsavel.codegen.Dialog.Model
@@ -690,6 +689,14 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
     public String WidgetType
     {
       get { return base.GetClassName(); }
+    }
+
+    /// <summary>
+    /// class name of the widget's descriptor
+    /// </summary>
+    public String Type
+    {
+      get { return _type; }
     }
 
     /// <summary>

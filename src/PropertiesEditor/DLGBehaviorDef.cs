@@ -54,32 +54,32 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model.PropertiesEditor
       _supportedBehaviors = new string[]
       {
         "CustomWrapped",
-        DLGBehaviorType.PushButton,
-        DLGBehaviorType.CheckButton,
-        DLGBehaviorType.RadioButton,
-        DLGBehaviorType.Editor,
-        DLGBehaviorType.Label,
-        DLGBehaviorType.Combo,
-        DLGBehaviorType.ListBox,
-        DLGBehaviorType.ScrollBar,
-        DLGBehaviorType.Slider,
-        DLGBehaviorType.Spinner,
-        DLGBehaviorType.Separator,
-        DLGBehaviorType.Frame,
-        DLGBehaviorType.Container,
-        DLGBehaviorType.Splitter,
-        DLGBehaviorType.FullyDesigned
+        DLGBehaviorType.PushButton.ToString(),
+        DLGBehaviorType.CheckButton.ToString(),
+        DLGBehaviorType.RadioButton.ToString(),
+        DLGBehaviorType.Editor.ToString(),
+        DLGBehaviorType.Label.ToString(),
+        DLGBehaviorType.Combo.ToString(),
+        DLGBehaviorType.ListBox.ToString(),
+        DLGBehaviorType.ScrollBar.ToString(),
+        DLGBehaviorType.Slider.ToString(),
+        DLGBehaviorType.Spinner.ToString(),
+        DLGBehaviorType.Separator.ToString(),
+        DLGBehaviorType.Frame.ToString(),
+        DLGBehaviorType.Container.ToString(),
+        DLGBehaviorType.Splitter.ToString(),
+        DLGBehaviorType.FullyDesigned.ToString()
       };
 
       // These behaviours are left out of SupportedBehaviors, yet the factory still creates widgets
       // for them.
       _reservedBehaviors = new string[]
       {
-        DLGBehaviorType.IconBox,
-        DLGBehaviorType.TabContainer,
-        DLGBehaviorType.TabPage,
-        DLGBehaviorType.DialogBox,
-        DLGBehaviorType.CkeParamFrame,
+        DLGBehaviorType.IconBox.ToString(),
+        DLGBehaviorType.TabContainer.ToString(),
+        DLGBehaviorType.TabPage.ToString(),
+        DLGBehaviorType.DialogBox.ToString(),
+        DLGBehaviorType.CkeParamFrame.ToString(),
       };
     }
   }
