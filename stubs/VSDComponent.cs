@@ -171,6 +171,14 @@ namespace com.quavanex.alsavel.codegen.Infra.Interfaces.ComponentModel
     public override Type PropertyType { get { return _type; } }
     public override bool IsReadOnly { get { return false; } }
 
+    /// <summary>
+    /// The property grid offers an enumeration's items.
+    /// </summary>
+    public override TypeConverter Converter
+    {
+      get { return _enum != null ? new VSDEnumConverter(_enum) : base.Converter; }
+    }
+
     public override bool CanResetValue(object iComponent) { return false; }
     public override void ResetValue(object iComponent) { }
 
@@ -381,6 +389,20 @@ namespace com.quavanex.alsavel.codegen.Infra.Interfaces.ComponentModel
     public override string ToString() { return _text; }
     public override bool Equals(object iOther) { return iOther is VSDEnumItem && ((VSDEnumItem)iOther)._text == _text; }
     public override int GetHashCode() { return _text == null ? 0 : _text.GetHashCode(); }
+  }
+
+  internal class VSDEnumConverter : TypeConverter
+  {
+    private VSDEnum _enum;
+
+    public VSDEnumConverter(VSDEnum iEnum) { _enum = iEnum; }
+
+    public override bool GetStandardValuesSupported(ITypeDescriptorContext iContext) { return true; }
+    public override bool GetStandardValuesExclusive(ITypeDescriptorContext iContext) { return true; }
+    public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext iContext)
+    {
+      return new StandardValuesCollection(Array.ConvertAll(_enum.Items, i => new VSDEnumItem(i)));
+    }
   }
 
   public class VSDDelegate

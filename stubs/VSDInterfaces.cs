@@ -121,7 +121,7 @@ namespace com.quavanex.alsavel.codegen.Infra.Interfaces
 
     private static string ResourcesPath
     {
-      get { return Path.Combine(Path.GetDirectoryName(typeof(VSDGlobalResourceHandler).Assembly.Location), "resources"); }
+      get { return Path.Combine(Path.GetDirectoryName(new Uri(typeof(VSDGlobalResourceHandler).Assembly.CodeBase).LocalPath), "resources"); }
     }
 
     public static string GetMessage(string iCatalog, string iKey, params object[] iArgs)

@@ -106,10 +106,14 @@ namespace com.quavanex.alsavel.codegen.Infra.Interfaces.ComponentModel
   /// </summary>
   public static class VSDModelObjectPersistence
   {
+    private static readonly string[] _typeNames = { "Object", "List", "Attribute", "Scalar" };
+
     public static string Serialize(VSDModelObject iNode)
     {
       XmlWriterSettings lSettings = new XmlWriterSettings();
       lSettings.Indent = true;
+      lSettings.IndentChars = "\t";
+      lSettings.OmitXmlDeclaration = true;
       lSettings.NewLineHandling = NewLineHandling.Entitize;
       StringBuilder lText = new StringBuilder();
       using (XmlWriter lWriter = XmlWriter.Create(lText, lSettings))
@@ -130,7 +134,7 @@ namespace com.quavanex.alsavel.codegen.Infra.Interfaces.ComponentModel
     private static void WriteNode(XmlWriter iWriter, VSDModelObject iNode, string iName)
     {
       iWriter.WriteStartElement("Node");
-      iWriter.WriteAttributeString("Type", iNode.ModelObjectType.ToString());
+      iWriter.WriteAttributeString("Type", _typeNames[(int)iNode.ModelObjectType]);
       if (iName != null) iWriter.WriteAttributeString("Name", iName);
       if (iNode.GetValue() != null) iWriter.WriteAttributeString("Value", iNode.GetValue());
       foreach (KeyValuePair<string, VSDModelObject> lChild in iNode.Properties)
