@@ -119,7 +119,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
                 _rowPosition[i] += iBorderSize.Y;
                 if (i > 0) dec += halfInter;
                 _rowPosition[i] += dec;
-                dec += iInterRowSize - halfInter;
+                if (i > 0) dec += iInterRowSize - halfInter;
             }
             dec = 0;
             halfInter = iInterColSize / 2;
@@ -128,7 +128,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
                 _colPosition[i] += iBorderSize.X;
                 if (i > 0) dec += halfInter;
                 _colPosition[i] += dec;
-                dec += iInterColSize - halfInter;
+                if (i > 0) dec += iInterColSize - halfInter;
             }
             _gridSize.Width = _colPosition[_cols] + iBorderSize.Width;
             _gridSize.Height = _rowPosition[_rows] + iBorderSize.Height;
