@@ -5,6 +5,8 @@ using System.Linq;
 using System.Windows.Forms;
 using com.quavanex.alsavel.codegen.Dialog.Host;
 using com.quavanex.alsavel.codegen.Dialog.Model;
+using com.quavanex.alsavel.codegen.Dialog.Model.Persistence;
+using com.quavanex.alsavel.codegen.Infra.Interfaces.ComponentModel;
 using Xunit;
 
 // The widget catalogue is process-wide (DLGDialogModel.InitDataModel), so tests run one at a time.
@@ -63,6 +65,34 @@ namespace com.quavanex.alsavel.codegen.Dialog.Tests
       DLGWidget lWidget = DLGWidgetFactory.CreateWidget(iType, iModel, true);
       iParent.AddChild(lWidget);
       return lWidget;
+    }
+
+    /// <summary>
+    /// Sites every widget of the dialog in a container, as a design surface does.
+    /// </summary>
+    public static void Site(DLGDialogModel iModel)
+    {
+      System.ComponentModel.Container lSurface = new System.ComponentModel.Container();
+      foreach (DLGWidget lWidget in iModel.DesignModel.WidgetsList) lSurface.Add(lWidget, lWidget.Name);
+    }
+
+    /// <summary>A dialog saved as a document and opened again into a new model.</summary>
+    public static DLGDialogModel SaveAndOpen(DLGDialogModel iModel, DLGHost iHost)
+    {
+      VSDModelObject lDocument =
+        new VSDModelObject(VSDModelObjectType.MOT_Class);
+      lDocument.SetProperty("Content", DLGModelPersistence.Save(iModel));
+      string lText = VSDModelObjectPersistence.Serialize(lDocument);
+
+      DLGDialogModel lOpened = new DLGDialogModel(iHost);
+      lOpened.HasDesign = iModel.HasDesign;
+      lOpened.HasWidgetDefinition = iModel.HasWidgetDefinition;
+      lOpened.HasTypesDefinition = iModel.HasTypesDefinition;
+      lOpened.InitiateData();
+      iHost.Model = lOpened;
+      DLGModelPersistence.Load(
+        VSDModelObjectPersistence.Deserialize(lText).GetProperty("Content"), lOpened);
+      return lOpened;
     }
 
     /// <summary>

@@ -173,14 +173,13 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model.Persistence
 				}
 				else
 				{
-					// For a non-grid container, a ResizableData property takes precedence.
-					// TabulationLayoutData is read only when ResizableData is absent.
+					// For a non-grid container, the resizable rows and columns and the tab lines
+					// are both read, as Save writes both.
 					VSDModelObject lGridLayoutModel = iNode.GetProperty( "ResizableData" );
 					if( lGridLayoutModel != null )
 					{
 						LoadGridResizableData( lGridLayoutModel, lLayoutContainer.GridModel );
 					}
-					else
 					{
 						VSDModelObject lTabLayoutData = iNode.GetProperty( "TabulationLayoutData" );
 						if( lTabLayoutData != null )
