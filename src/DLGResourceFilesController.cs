@@ -321,12 +321,12 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
                 _resourceController.ReloadResources(resourceNls, resourceRsc);
                 _resourceController.MergeResources();
 
+                // Unlocked and initialized first, or UpdateResourceFiles would write nothing.
+                _resourcesLocked = false;
+                _initialized = true;
                 UpdateResourceFiles();
 
                 _documentHandler.Saving += new CancelEventHandler(_documentHandler_Saving);
-
-                _resourcesLocked = false;
-                _initialized = true;
             }
             catch (VSDErrorException e)
             {
