@@ -106,6 +106,25 @@ namespace com.quavanex.alsavel.codegen.Dialog.Tests
     }
 
     [Fact]
+    public void SplitterPanesFollowItsAlignment()
+    {
+      DLGDialogModel lModel = TestSupport.NewDialog(_host);
+      DLGSplitter lSplitter = (DLGSplitter)TestSupport.Add(lModel, (DLGContainer)lModel.DesignModel.RootWidget, "CATDlgSplitter");
+      DLGWidget lSecond = DLGWidgetFactory.CreateWidget("CATDlgEditor", lModel, true);
+      lSecond.LayoutConstraint.Col = 1;
+      DLGWidget lFirst = DLGWidgetFactory.CreateWidget("CATDlgEditor", lModel, true);
+      lSplitter.AddChild(lSecond);
+      lSplitter.AddChild(lFirst);
+      Assert.Same(lFirst, lSplitter.Children[0]);
+      Assert.Equal(new[] { 1, 2 }, new[] { lSplitter.NumRows, lSplitter.NumCols });
+
+      lSplitter.UpdateModelValue("AlignmentDirection", new VSDEnumItem("Vertical"));
+
+      Assert.Equal(new[] { 2, 1 }, new[] { lSplitter.NumRows, lSplitter.NumCols });
+      Assert.Equal(new[] { 1, 0 }, new[] { lSecond.LayoutConstraint.Row, lSecond.LayoutConstraint.Col });
+    }
+
+    [Fact]
     public void TabPagesAreAddedSelectedMovedAndRemoved()
     {
       DLGDialogModel lModel = TestSupport.NewDialog(_host);

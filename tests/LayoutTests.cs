@@ -69,6 +69,31 @@ namespace com.quavanex.alsavel.codegen.Dialog.Tests
     }
 
     [Fact]
+    public void ADragPreviewShiftsTheDrawingGridAndReportsOverlaps()
+    {
+      DLGWidgetEditionData lDrag = _model.DesignModel.TempWidgetData;
+      lDrag.Container = _root;
+      lDrag.TempWidget = DLGWidgetFactory.CreateWidget("CATDlgSlider", _model, true);
+      lDrag.Position = new DLGTempGridPosition(1, 1, false, false);
+      _root.LayoutManager.UpdateLayout();
+      Assert.True(lDrag.Overlap);
+
+      // Dropped before row 1: the drawing grid makes room, the committed grid does not move.
+      lDrag.Position = new DLGTempGridPosition(1, 1, true, false);
+      _root.LayoutManager.UpdateLayout();
+      Assert.False(lDrag.Overlap);
+      Assert.Equal(2, _wide.DrawingConstraint.Row);
+      Assert.Equal(1, _wide.LayoutConstraint.Row);
+      Assert.Equal(new Rectangle(69, 94, 81, 30), lDrag.TempWidget.RelativeDrawingPosition);
+      Assert.Equal(177, _root.CurrentSize.Height);
+      Assert.Equal(212, _root.DrawingSize.Height);
+
+      lDrag.Clear();
+      _root.LayoutManager.UpdateLayout();
+      Assert.Equal(_root.CurrentSize, _root.DrawingSize);
+    }
+
+    [Fact]
     public void HitTestsFindWidgetsContainersAndCells()
     {
       _root.CurrentPosition = new Rectangle(Point.Empty, _root.CurrentSize);
@@ -102,6 +127,15 @@ namespace com.quavanex.alsavel.codegen.Dialog.Tests
       Assert.Equal(2, _slider.LayoutConstraint.Col);
       Assert.Equal(3, _wide.LayoutConstraint.Width);
       Assert.False(lGrid.CanDeleteCol(1));
+      lGrid.DeleteCol(1);
+      Assert.Equal(2, _slider.LayoutConstraint.Col);
+
+      lGrid.SplitCol(0);
+      Assert.Equal(new[] { 2, 3, 4 }, new[] { _tabs.LayoutConstraint.Width, _slider.LayoutConstraint.Col, _wide.LayoutConstraint.Width });
+      Assert.True(lGrid.CanMergeCols(1));
+      lGrid.MergeCols(1);
+      Assert.Equal(new[] { 1, 2, 3 }, new[] { _tabs.LayoutConstraint.Width, _slider.LayoutConstraint.Col, _wide.LayoutConstraint.Width });
+      Assert.False(lGrid.CanMergeRows(1));
     }
 
     [Fact]
