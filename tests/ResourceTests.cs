@@ -187,6 +187,28 @@ namespace com.quavanex.alsavel.codegen.Dialog.Tests
     }
 
     [Fact]
+    public void ACatalogOpenInTheEditorIsKeptInStepWithTheModel()
+    {
+      _model.ResourceFilesController.ActivateResourceHandling("");
+      // Opened by the name the designer gives it, the library's own (Windows) path.
+      DLGHostDocument lEditor = _host.OpenDocument(_model.ResourceFilesController.ResourceFullPath + "Dlg.CATNls");
+      Assert.Equal("Title = \"Dlg\";\nPushButton1.Title = \"PushButton1\";\n", lEditor.GetText());
+
+      // A user edit in the editor reaches the model once the designer is active again.
+      lEditor.SetText("Title = \"Dlg\";\nPushButton1.Title = \"Typed\";\n");
+      Assert.Equal("PushButton1", _button.Title);
+      _model.ResourceFilesController.Activated();
+      Assert.Equal("Typed", _button.Title);
+      Assert.Equal(DLGCommandType.ReloadResources, _host.Commands.Last());
+
+      // The model's changes go to the editor, and saving the dialog saves the editor's file.
+      Edit(_button, "Title", "Model");
+      Assert.Contains("PushButton1.Title = \"Model\";", lEditor.GetText());
+      _host.SaveDialog();
+      Assert.Equal(lEditor.GetText(), File.ReadAllText(Catalog("CNext", ".CATNls")));
+    }
+
+    [Fact]
     public void RenamingOrDeletingAWidgetMovesOrRemovesItsKeys()
     {
       DLGContainer lFrame = (DLGContainer)TestSupport.Add(_model, (DLGContainer)_model.DesignModel.RootWidget, "CATDlgFrame");
