@@ -2,12 +2,10 @@ using System;
 
 using System.Windows.Forms;
 
-
 using com.quavanex.alsavel.codegen.Dialog.Interfaces;
 
 using com.quavanex.alsavel.codegen.Dialog.Model.ComponentModel;
 using com.quavanex.alsavel.codegen.Dialog.Model.PropertiesEditor;
-
 
 namespace com.quavanex.alsavel.codegen.Dialog.Model
 {

@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
 using com.quavanex.alsavel.codegen.Dialog.Host;
@@ -108,21 +107,9 @@ namespace com.quavanex.alsavel.codegen.Dialog.Tests
       Edit(_ok, "OnPress");
       Edit(_cancel, "OnCancel");
 
-      var lNames = new DLGCallbackConverter().GetStandardValues(new Context(_cancel)).Cast<string>();
+      var lNames = new DLGCallbackConverter().GetStandardValues(new TestSupport.Context(_cancel)).Cast<string>();
 
       Assert.Equal(new[] { "OnPress", "OnCancel" }, lNames);
-    }
-
-    /// <summary>The property grid's context: the edited widget.</summary>
-    private class Context : ITypeDescriptorContext
-    {
-      public Context(object iInstance) { Instance = iInstance; }
-      public object Instance { get; private set; }
-      public IContainer Container { get { return null; } }
-      public PropertyDescriptor PropertyDescriptor { get { return null; } }
-      public void OnComponentChanged() { }
-      public bool OnComponentChanging() { return true; }
-      public object GetService(Type iServiceType) { return null; }
     }
   }
 }

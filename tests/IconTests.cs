@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -41,17 +40,6 @@ namespace com.quavanex.alsavel.codegen.Dialog.Tests
       using (Bitmap lBitmap = new Bitmap(4, 4)) lBitmap.Save(Path.Combine(lFolder, iName + ".bmp"), ImageFormat.Bmp);
     }
 
-    private class Context : ITypeDescriptorContext
-    {
-      public Context(object iInstance) { Instance = iInstance; }
-      public object Instance { get; private set; }
-      public IContainer Container { get { return null; } }
-      public PropertyDescriptor PropertyDescriptor { get { return null; } }
-      public void OnComponentChanged() { }
-      public bool OnComponentChanging() { return true; }
-      public object GetService(Type iServiceType) { return null; }
-    }
-
     private static T Find<T>(Form iForm, string iName) where T : Control
     {
       return (T)iForm.Controls.Find(iName, true).Single();
@@ -76,7 +64,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Tests
         iUse(lChooser);
       };
       Application.Idle += lIdle;
-      try { return new DLGIconEditor().EditValue(new Context(_button), null, iOldValue); }
+      try { return new DLGIconEditor().EditValue(new TestSupport.Context(_button), null, iOldValue); }
       finally { Application.Idle -= lIdle; }
     }
 

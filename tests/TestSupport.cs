@@ -120,6 +120,18 @@ namespace com.quavanex.alsavel.codegen.Dialog.Tests
       return lSeen;
     }
 
+    /// <summary>The property grid's context: the edited widget.</summary>
+    public class Context : System.ComponentModel.ITypeDescriptorContext
+    {
+      public Context(object iInstance) { Instance = iInstance; }
+      public object Instance { get; private set; }
+      public System.ComponentModel.IContainer Container { get { return null; } }
+      public System.ComponentModel.PropertyDescriptor PropertyDescriptor { get { return null; } }
+      public void OnComponentChanged() { }
+      public bool OnComponentChanging() { return true; }
+      public object GetService(Type iServiceType) { return null; }
+    }
+
     /// <summary>Mono draws a message box's text itself: it is kept in a private field.</summary>
     private static string FormText(Form iForm)
     {
