@@ -28,13 +28,13 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
       return _usedNames.ContainsKey(iName);
     }
     /// <summary>
-    /// The old name is removed first, so renaming to the same name succeeds. If AddName throws, the
-    /// old name is already gone.
+    /// Renaming to the same name succeeds. If AddName throws, the old name is kept.
     /// </summary>
     public void ChangeName(string iOldName, string iNewName)
     {
-      RemoveName(iOldName);
+      if (iOldName == iNewName) return;
       AddName(iNewName);
+      RemoveName(iOldName);
     }
     /// <summary>
     /// Throws on a duplicate or an invalid name. A null name throws from the dictionary lookup.

@@ -67,6 +67,24 @@ namespace com.quavanex.alsavel.codegen.Dialog.Tests
     }
 
     [Fact]
+    public void ARefusedRenameKeepsTheOldNameTaken()
+    {
+      DLGDialogModel lModel = TestSupport.NewDialog(_host);
+      DLGContainer lFrame = (DLGContainer)TestSupport.Add(lModel, (DLGContainer)lModel.DesignModel.RootWidget, "CATDlgFrame");
+      TestSupport.Add(lModel, lFrame, "CATDlgRadioButton");
+      DLGWidget lSecond = TestSupport.Add(lModel, lFrame, "CATDlgRadioButton");
+      DLGWidget lThird = TestSupport.Add(lModel, lFrame, "CATDlgRadioButton");
+
+      Assert.Throws<NotSupportedException>(() => lThird.FindProperty("Name").SetValue(lThird, "RadioButton1"));
+      Assert.Throws<NotSupportedException>(() => lThird.FindProperty("Name").SetValue(lThird, "bad name"));
+      Assert.Equal("RadioButton3", lThird.Name);
+      Assert.Throws<NotSupportedException>(() => lSecond.FindProperty("Name").SetValue(lSecond, "RadioButton3"));
+      Assert.Equal("RadioButton4", TestSupport.Add(lModel, lFrame, "CATDlgRadioButton").Name);
+      lThird.FindProperty("Name").SetValue(lThird, "RadioButton3");
+      Assert.Same(lThird, lModel.DesignModel.FindWidget("RadioButton3"));
+    }
+
+    [Fact]
     public void RadioButtonsOfOneContainerFormAGroup()
     {
       DLGDialogModel lModel = TestSupport.NewDialog(_host);

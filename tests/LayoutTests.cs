@@ -1,7 +1,6 @@
 using System.Drawing;
 using com.quavanex.alsavel.codegen.Dialog.Host;
 using com.quavanex.alsavel.codegen.Dialog.Model;
-using com.quavanex.alsavel.codegen.Infra.Interfaces;
 using com.quavanex.alsavel.codegen.Infra.Interfaces.ComponentModel;
 using Xunit;
 
@@ -155,7 +154,6 @@ namespace com.quavanex.alsavel.codegen.Dialog.Tests
     [Fact]
     public void ALayoutContainerSwitchesToTabulationAndBack()
     {
-      _host.AuthorizationLevel = VSDAddinAuthorizationLevel.V6R2011Standard;
       _root.UpdateModelValue("LayoutType", new VSDEnumItem("Tabulation"));
 
       Assert.Equal(DlgLayoutType.Tabulation, _root.LayoutType);

@@ -17,7 +17,6 @@ namespace com.quavanex.alsavel.codegen.Dialog.Tests
     [Fact]
     public void ADialogSavedAsADocumentOpensWithTheSameContent()
     {
-      _host.AuthorizationLevel = VSDAddinAuthorizationLevel.V6R2011Standard;
       DLGDialogModel lModel = TestSupport.NewDialog(_host);
       DLGLayoutContainer lRoot = (DLGLayoutContainer)lModel.DesignModel.RootWidget;
       DLGLayoutContainer lFrame = (DLGLayoutContainer)TestSupport.Add(lModel, lRoot, "CATDlgFrame");
