@@ -19,7 +19,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Tests
       _model = TestSupport.NewDialog(_host);
       _ok = TestSupport.Add(_model, (DLGContainer)_model.DesignModel.RootWidget, "CATDlgPushButton");
       _cancel = TestSupport.Add(_model, (DLGContainer)_model.DesignModel.RootWidget, "CATDlgPushButton");
-      TestSupport.Site(_model);
+      _host.ShowDesign();
     }
 
     /// <summary>What the property grid does when the user types a method name for an event.</summary>
@@ -86,7 +86,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Tests
       Edit(_ok, "OnPress");
       _model.CodeModel.FindCallbackCode("OnPress").UserCode.UserCode = "  Close();\n";
       DLGDialogModel lOpened = TestSupport.SaveAndOpen(_model, _host);
-      TestSupport.Site(lOpened);
+      _host.ShowDesign();
       DLGWidget lOk = lOpened.DesignModel.FindWidget(_ok.Name);
 
       lOpened.CallbackController.InitializeCallbacks(lOpened.DesignModel.RootWidget);

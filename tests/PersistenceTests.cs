@@ -40,7 +40,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Tests
       lTabulated.LayoutManager.UpdateLayout();
       lTabulated.UpdateModelValue("LayoutType", new VSDEnumItem("Tabulation"));
       lModel.CodeModel.UserCodes.GetUserCode("ClassMembers").UserCode = "int _count;\r\n// \"members\" <here>\n";
-      TestSupport.Site(lModel);
+      _host.ShowDesign();
       lModel.CallbackController.UpdateCallbackName(lCheck, "StateChange", "OnCheck");
       lModel.CodeModel.FindCallbackCode("OnCheck").UserCode.UserCode = "\n  _count++;\n";
       lModel.DialogFileInfo.Visibility = VSDFileVisibility.PUBLIC;

@@ -174,11 +174,17 @@ namespace com.quavanex.alsavel.codegen.Dialog.Tests
       Assert.Equal("Disk", _button.Title);
       Assert.Equal("I_Disk", _button.GetValue("IconNormal"));
 
+      // Two updates, two steps: Undo takes back only the icon edit, Redo brings it again.
       Edit(_button, "Title", "Edited");
+      Edit(_button, "IconNormal", "I_Edited");
+      _model.ResourceFilesController.Undo();
+      Assert.Equal("Edited", _button.Title);
+      Assert.Equal("I_Disk", _button.GetValue("IconNormal"));
+      _model.ResourceFilesController.Redo();
+      Assert.Equal("I_Edited", _button.GetValue("IconNormal"));
+      _model.ResourceFilesController.Undo();
       _model.ResourceFilesController.Undo();
       Assert.Equal("Disk", _button.Title);
-      _model.ResourceFilesController.Redo();
-      Assert.Equal("Edited", _button.Title);
 
       File.WriteAllText(Catalog("CNext", ".CATNls"), "PushButton1.Title = Disk\n");
       _model.ExecuteCommand(DLGCommandType.ReloadNlsFile, new DLGCommandExecutionArgs());

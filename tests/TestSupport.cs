@@ -67,15 +67,6 @@ namespace com.quavanex.alsavel.codegen.Dialog.Tests
       return lWidget;
     }
 
-    /// <summary>
-    /// Sites every widget of the dialog in a container, as a design surface does.
-    /// </summary>
-    public static void Site(DLGDialogModel iModel)
-    {
-      System.ComponentModel.Container lSurface = new System.ComponentModel.Container();
-      foreach (DLGWidget lWidget in iModel.DesignModel.WidgetsList) lSurface.Add(lWidget, lWidget.Name);
-    }
-
     /// <summary>A dialog saved as a document and opened again into a new model.</summary>
     public static DLGDialogModel SaveAndOpen(DLGDialogModel iModel, DLGHost iHost)
     {

@@ -19,6 +19,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Host
   {
     private Dictionary<string, DLGHostDocument> _documents = new Dictionary<string, DLGHostDocument>();
     private int _updateDepth;
+    private Control _uiThread = new Control();
 
     #region Workspace and document
     public string[] Concatenation { get; set; }
@@ -48,6 +49,8 @@ namespace com.quavanex.alsavel.codegen.Dialog.Host
       FrameworkName = "";
       FileTitle = "Dialog";
       AuthorizationLevel = VSDAddinAuthorizationLevel.V6R2011Extended;
+      // The thread that creates the host is its UI thread.
+      IntPtr lHandle = _uiThread.Handle;
     }
 
     public object GetVSDService(Type iServiceType)
@@ -93,8 +96,23 @@ namespace com.quavanex.alsavel.codegen.Dialog.Host
     public void ShowCodeView(VSDUserCode iCode, string iSection) { ShownCode.Add(iCode); }
     public void DiscardUndoRedo() { UndoRedoDiscards++; }
     public void ThrowFailure(Exception iFailure) { Failures.Add(iFailure); }
-    public object Invoke(Delegate iMethod) { return iMethod.DynamicInvoke(); }
+    /// <summary>Runs the method on the UI thread, directly when already there.</summary>
+    public object Invoke(Delegate iMethod)
+    {
+      return _uiThread.InvokeRequired ? _uiThread.Invoke(iMethod) : iMethod.DynamicInvoke();
+    }
     public Control RootControl { get { return null; } }
+    #endregion
+
+    #region Design surface
+    /// <summary>
+    /// Shows the design of Model on a new design surface: every widget is sited on it under its name.
+    /// </summary>
+    public void ShowDesign()
+    {
+      Container lSurface = new Container();
+      foreach (DLGWidget lWidget in Model.DesignModel.WidgetsList) lSurface.Add(lWidget, lWidget.Name);
+    }
     #endregion
 
     #region Model updates and commands
@@ -179,7 +197,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Host
   }
 
   /// <summary>
-  /// A text with undo and redo of whole texts.
+  /// A text with undo and redo of whole texts: every set is one step.
   /// </summary>
   public class DLGHostTextBuffer : VSDITextBuffer
   {
@@ -192,7 +210,6 @@ namespace com.quavanex.alsavel.codegen.Dialog.Host
       get { return _text; }
       set
       {
-        if (value == _text) return;
         _undo.Push(_text);
         _redo.Clear();
         _text = value;
