@@ -2,6 +2,7 @@
 // components with typed property values, their property and callback descriptors, the component
 // catalogue with its enumerations, delegates and toolbox items.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
@@ -14,6 +15,8 @@ namespace com.quavanex.alsavel.codegen.Infra.Interfaces.ComponentModel
 
   public interface VSDICallbackController
   {
+    /// <summary>The method names an event can be bound to.</summary>
+    ICollection GetCompatibleMethods();
   }
 
   public class VSDDesignerController
@@ -198,14 +201,15 @@ namespace com.quavanex.alsavel.codegen.Infra.Interfaces.ComponentModel
     }
 
     /// <summary>
-    /// The default text in the property type: null text gives the type's empty value.
+    /// The default text in the property type: null text gives the type's empty value, and null or
+    /// empty text an enumeration's first item.
     /// </summary>
     internal object GetDefaultValue()
     {
       if (_type == typeof(string)) return _defaultValue;
       if (_type == typeof(VSDEnumItem))
       {
-        if (_defaultValue != null) return new VSDEnumItem(_defaultValue);
+        if (!string.IsNullOrEmpty(_defaultValue)) return new VSDEnumItem(_defaultValue);
         return (_enum != null && _enum.Items.Length > 0) ? new VSDEnumItem(_enum.Items[0]) : null;
       }
       if (_defaultValue == null || _defaultValue == "") return _type.IsValueType ? Activator.CreateInstance(_type) : null;
@@ -230,6 +234,8 @@ namespace com.quavanex.alsavel.codegen.Infra.Interfaces.ComponentModel
 
     public VSDDelegate Delegate { get { return _delegate; } }
 
+    public override TypeConverter Converter { get { return new VSDCallbackConverter(); } }
+
     public void ChangeValue(object iComponent, object iValue)
     {
       ((VSDComponent)iComponent).ChangeValue(Name, iValue);
@@ -238,6 +244,22 @@ namespace com.quavanex.alsavel.codegen.Infra.Interfaces.ComponentModel
     public override void SetValue(object iComponent, object iValue)
     {
       ((VSDComponent)iComponent).UserChangedCallbackValue(Name, iValue);
+    }
+  }
+
+  /// <summary>
+  /// The property grid offers, for an event, the methods that the edited component's callback
+  /// controller finds compatible; a new name can still be typed.
+  /// </summary>
+  public class VSDCallbackConverter : StringConverter
+  {
+    public override bool GetStandardValuesSupported(ITypeDescriptorContext iContext) { return true; }
+    public override bool GetStandardValuesExclusive(ITypeDescriptorContext iContext) { return false; }
+
+    public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext iContext)
+    {
+      VSDComponent lComponent = (VSDComponent)iContext.Instance;
+      return new StandardValuesCollection(lComponent.Controller.CallbackController.GetCompatibleMethods());
     }
   }
 

@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
 using com.quavanex.alsavel.codegen.Dialog.Host;
@@ -48,6 +49,17 @@ namespace com.quavanex.alsavel.codegen.Dialog.Tests
       TestSupport.Answering(() => Edit(_ok, ""), DialogResult.Yes);
       Assert.Null(_model.CodeModel.FindCallbackCode("OnPress"));
       Assert.False(_model.CallbackController.IsNameUsed("OnPress"));
+    }
+
+    [Fact]
+    public void TheEventListOffersTheExistingMethods()
+    {
+      Edit(_ok, "OnPress");
+      Edit(_cancel, "OnQuit");
+
+      TypeConverter lConverter = _ok.GetEventProperties()["Activate"].Converter;
+      Assert.Equal(new[] { "OnPress", "OnQuit" }, lConverter.GetStandardValues(new TestSupport.Context(_ok)).Cast<string>().OrderBy(n => n));
+      Assert.False(lConverter.GetStandardValuesExclusive(new TestSupport.Context(_ok)));
     }
 
     [Fact]

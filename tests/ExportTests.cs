@@ -56,6 +56,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Tests
       lDefinition.CreateWrappedWidget("MyGauge");
       lDefinition.WidgetDefData.Properties.Add(new DLGPropertyDef { Name = "Width", Type = "int", DefaultValue = "120" });
       lDefinition.WidgetDefData.Properties.Add(new DLGPropertyDef { Name = "Height", Type = "int", DefaultValue = "40" });
+      lDefinition.WidgetDefData.Properties.Add(new DLGPropertyDef { Name = "Direction", Type = "DLGDirectionHV" });
       string lFolder = SaveAsDefinition(lDefinition, "MyGauge");
 
       DLGDialogModel.InitDataModel(new DLGHost(lFolder, TestSupport.Shipped));
@@ -63,6 +64,8 @@ namespace com.quavanex.alsavel.codegen.Dialog.Tests
       DLGWrappedWidget lGauge = (DLGWrappedWidget)TestSupport.Add(lDialog, (DLGContainer)lDialog.DesignModel.RootWidget, "MyGauge");
 
       Assert.Equal(new Size(120, 40), lGauge.MinSize);
+      // An enumeration given no default starts at its first item.
+      Assert.Equal("Horizontal", lGauge.GetValue("Direction").ToString());
       lGauge.UpdateModelValue("Width", 200);
       Assert.Equal(new Size(200, 40), lGauge.MinSize);
     }
