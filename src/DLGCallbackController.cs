@@ -333,9 +333,8 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
 			foreach (PropertyDescriptor pd in child)
 			{
 				string toCheck = (string)pd.GetValue(iWidget);
-				// A null value also goes to UpdateCallbackName, which throws
-				// InvalidOperationException.
-				if (toCheck != "" )
+				// An event with no value (null or "") has nothing to release.
+				if (!string.IsNullOrEmpty(toCheck))
 				{
 					UpdateCallbackName(iWidget, pd.Name ,"");
 				}

@@ -53,7 +53,8 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
     }
     public override int GetHashCode()
    {
-    return base.GetHashCode();
+    // Built from the same owner reference and name that Equals compares.
+    return (_owner == null ? 0 : _owner.GetHashCode()) ^ (_callbackName == null ? 0 : _callbackName.GetHashCode());
    }
     /// <summary>
     /// Sorts by the owner's site name, then by callback name. Both owners and their sites must be

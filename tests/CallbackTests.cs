@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
@@ -39,6 +40,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Tests
       Assert.Single(_model.CodeModel.Callbacks);
       Assert.Equal("CATCommandMethod", _model.CodeModel.FindCallbackCode("OnPress").Delegate.Name);
       Assert.Equal(2, _model.CallbackController.GetCallbacksList("OnPress").Length);
+      Assert.Single(new HashSet<DLGSitedCallback> { new DLGSitedCallback(_ok, "Activate"), new DLGSitedCallback(_ok, "Activate") });
 
       Assert.Empty(TestSupport.Answering(() => Edit(_ok, ""), DialogResult.Yes));
       var lSeen = TestSupport.Answering(() => Edit(_cancel, ""), DialogResult.No);
@@ -111,6 +113,10 @@ namespace com.quavanex.alsavel.codegen.Dialog.Tests
       Assert.Single(lSeen);
       Assert.Equal("", lOk.GetValue("Activate"));
       Assert.Null(lOpened.CodeModel.FindCallbackCode("OnPress"));
+      // An event that was never given a value has nothing to release.
+      DLGWidget lCancel = lOpened.DesignModel.FindWidget(_cancel.Name);
+      lCancel.ChangeValue("Activate", null);
+      lOpened.CallbackController.ReleaseWidgetCallbacks(lCancel);
     }
 
     [Fact]
