@@ -399,11 +399,15 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
         #region IDisposable Members
 
         /// <summary>
-        /// Only the resource files controller is released; the update service subscription made in
-        /// the constructor is not removed.
+        /// The resource files controller is released and the update service subscription made in
+        /// the constructor is removed.
         /// </summary>
         public void Dispose()
         {
+            if (_modelUpdateService != null)
+            {
+                _modelUpdateService.UpdatePerformed -= new EventHandler(_modelUpdateService_UpdatePerformed);
+            }
             if (_resourceFilesController != null)
             {                
                 _resourceFilesController.Dispose();

@@ -68,6 +68,11 @@ namespace com.quavanex.alsavel.codegen.Dialog.Tests
       Edit(_button, "Title", "Yes");
       _model.ResourceFilesController.ForceSaveResources();
       Assert.Contains("PushButton1.Title = \"Yes\";", File.ReadAllText(Catalog("CNext", ".CATNls")));
+
+      // A disposed dialog no longer follows the designer's updates.
+      _model.Dispose();
+      _host.BeginUpdate();
+      _host.EndUpdate();
     }
 
     [Theory]
