@@ -189,8 +189,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
       // can rename from it.
       if (iPropertyName == "Name")
       {
-        NameChanged((string)iValue);
-        ChangeValue(iPropertyName, iValue);
+        ChangeValue(iPropertyName, NameChanged((string)iValue));
       }
       else
       {
@@ -451,8 +450,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
       get { return (String)GetValue("Name"); }
       set
       {
-        NameChanged(value);
-        ChangeValue("Name", value);
+        ChangeValue("Name", NameChanged(value));
       }
     }
     /// <summary>
@@ -797,7 +795,8 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
     /// lauches the command of name change
     /// </summary>
     /// <param name="iNewName"></param>
-    private void NameChanged(String iNewName)
+    /// <returns>the name the widget takes</returns>
+    private String NameChanged(String iNewName)
     {
       // A widget without a name yet has one assigned by the design model, based on the requested
       // name and the widget type; the result is stored directly.
@@ -817,7 +816,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
 
       // The component site is kept in step with the name the model accepted.
       if (Site != null) Site.Name = lOldName;
-
+      return lOldName;
     }
     #endregion
   }

@@ -157,6 +157,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
       if ((iName == null) || (iName.Length <= 0)) return false;
 
       char c = iName[0];
+      if (c >= '0' && c <= '9') return false;
       for (int i = 0; i < iName.Length; i++)
       { 
         c = iName[i];

@@ -55,6 +55,8 @@ namespace com.quavanex.alsavel.codegen.Dialog.Tests
       Assert.Equal("Label2", lNaming.InitiateName("bad name", "CATDlgLabel"));
       Assert.Throws<NotSupportedException>(() => lNaming.AddName("Label1"));
       Assert.Throws<NotSupportedException>(() => lNaming.AddName("a-b"));
+      Assert.Throws<NotSupportedException>(() => lNaming.AddName("1st"));
+      Assert.Equal("Label2", lNaming.InitiateName("2Labels", "CATDlgLabel"));
 
       // A widget added under a name already in the dialog gets a generated one.
       DLGDialogModel lModel = TestSupport.NewDialog(_host);
@@ -64,6 +66,10 @@ namespace com.quavanex.alsavel.codegen.Dialog.Tests
       lPasted.Name = lFirst.Name;
       lRoot.AddChild(lPasted);
       Assert.Equal("Label2", lPasted.Name);
+      // An unnamed widget given an invalid name keeps the one the design model makes of it.
+      DLGWidget lTyped = DLGWidgetFactory.CreateWidget("CATDlgLabel", lModel, false);
+      lTyped.Name = "bad name";
+      Assert.Equal("Label3", lTyped.Name);
     }
 
     [Fact]
