@@ -30,12 +30,14 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
 				Object AsObject = GetValue("SelectedPage");
 				if (AsObject == null)
 					return 0;
+				if (_dialogModel.EmbeddedIDDModel && (int)AsObject > 0)
+					return (int)AsObject - 1;
 				return (int)AsObject;
 			}
 			set
 			{
 				// In an embedded IDD model the stored value is one-based, so page 0 is written as
-				// 1; the getter does not subtract it back.
+				// 1; the getter and a reload subtract it back (the default 0 stays page 0).
 				if (_dialogModel.EmbeddedIDDModel)
 					ChangeValue("SelectedPage",value+1);
 				else
@@ -78,6 +80,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
 				if ((Selected == null) || (!(Selected is int)))
 					return;
 				int selected = (int)Selected;
+				if (_dialogModel.EmbeddedIDDModel && selected > 0) selected--;
 				// A stored index outside the current children is ignored, so loading before the
 				// pages exist leaves no active page.
 				if(_children.Count > selected) 

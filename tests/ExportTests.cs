@@ -1,6 +1,8 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Drawing;
+using System.Threading;
 using com.quavanex.alsavel.codegen.Dialog.Host;
 using com.quavanex.alsavel.codegen.Dialog.Model;
 using com.quavanex.alsavel.codegen.Dialog.Model.Persistence;
@@ -57,6 +59,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Tests
       lDefinition.WidgetDefData.Properties.Add(new DLGPropertyDef { Name = "Width", Type = "int", DefaultValue = "120" });
       lDefinition.WidgetDefData.Properties.Add(new DLGPropertyDef { Name = "Height", Type = "int", DefaultValue = "40" });
       lDefinition.WidgetDefData.Properties.Add(new DLGPropertyDef { Name = "Direction", Type = "DLGDirectionHV" });
+      lDefinition.WidgetDefData.Properties.Add(new DLGPropertyDef { Name = "Ratio", Type = "double", DefaultValue = "0.5" });
       string lFolder = SaveAsDefinition(lDefinition, "MyGauge");
 
       DLGDialogModel.InitDataModel(new DLGHost(lFolder, TestSupport.Shipped));
@@ -68,6 +71,18 @@ namespace com.quavanex.alsavel.codegen.Dialog.Tests
       Assert.Equal("Horizontal", lGauge.GetValue("Direction").ToString());
       lGauge.UpdateModelValue("Width", 200);
       Assert.Equal(new Size(200, 40), lGauge.MinSize);
+
+      // Copied where the decimal separator is a comma, pasted where it is a point.
+      lGauge.UpdateModelValue("Ratio", 2.5);
+      CultureInfo lCulture = Thread.CurrentThread.CurrentCulture;
+      try
+      {
+        Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+        string lCopy = DLGModelPersistence.WidgetToString(lGauge);
+        Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+        Assert.Equal(2.5, DLGModelPersistence.StringToWidget(lCopy, lDialog).GetValue("Ratio"));
+      }
+      finally { Thread.CurrentThread.CurrentCulture = lCulture; }
     }
 
     [Fact]
@@ -78,8 +93,8 @@ namespace com.quavanex.alsavel.codegen.Dialog.Tests
       lWidget.Behavior.Model = "PushButton";
       lWidget.Behavior.IconName = "I_MyWidget";
       lWidget.ToolboxItem = new DLGToolboxItemDef { DisplayName = "Mine", Category = "Extra", IconName = "I_Tool" };
-      lWidget.Properties.Add(new DLGPropertyDef { Name = "Count", Type = "int", DefaultValue = "3", Mergeable = false });
-      lWidget.Callbacks.Add(new DLGCallbackDef { Name = "Press", Delegate = "CATCommandMethod" });
+      lWidget.Properties.Add(new DLGPropertyDef { Name = "Count", Type = "int", DefaultValue = "3", Mergeable = false, Visible = false });
+      lWidget.Callbacks.Add(new DLGCallbackDef { Name = "Press", Delegate = "CATCommandMethod", Visible = false });
       lWidget.ProductionCode.GetProductionCode("Build").Code = "$InstanceName->Build();\r\n";
       DLGTypesDef lTypes = new DLGTypesDef();
       lTypes.DelegatesList.Add(new DLGDelegateDef { Name = "CATSelect", ReturnType = "int", Arguments = "int iIndex" });
@@ -97,6 +112,8 @@ namespace com.quavanex.alsavel.codegen.Dialog.Tests
                    new[] { lRead.Name, lRead.Behavior.Model, lRead.Behavior.IconName, lRead.ToolboxItem.DisplayName, lRead.ToolboxItem.Category, lRead.ToolboxItem.IconName });
       Assert.Equal("3", lRead.Properties.Single().DefaultValue);
       Assert.False(lRead.Properties.Single().Mergeable);
+      Assert.False(lRead.Properties.Single().Visible);
+      Assert.False(lRead.Callbacks.Single().Visible);
       Assert.Equal("CATCommandMethod", lRead.Callbacks.Single().Delegate);
       Assert.Equal("$InstanceName->Build();\r\n", lRead.ProductionCode.GetProductionCode("Build").Code);
       Assert.Equal("", lRead.ProductionCode.GetProductionCode("Includes").Code);

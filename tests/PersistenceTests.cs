@@ -71,6 +71,11 @@ namespace com.quavanex.alsavel.codegen.Dialog.Tests
       Assert.Equal("\n  _count++;\n", lOpened.CallbackController.GetCallbackCode("OnCheck"));
       Assert.Equal("OnCheck", lCheck2.GetValue("StateChange"));
       Assert.Equal(VSDFileVisibility.PUBLIC, lOpened.DialogFileInfo.Visibility);
+
+      // The tab lines still name a widget removed from the container; it is not looked for.
+      lTabulated.RemoveChild(lSecond);
+      string lCopy = DLGModelPersistence.WidgetToString(lTabulated);
+      Assert.Equal("CATDlgEditor", DLGModelPersistence.StringToWidget(lCopy, lModel).Children.Single().Type);
     }
 
     [Fact]
@@ -127,6 +132,15 @@ namespace com.quavanex.alsavel.codegen.Dialog.Tests
       DLGWidget lClone = DLGWidgetFactory.CloneWidget(lButton, lModel);
       Assert.Equal(lButton.Title, lClone.Title);
       Assert.NotEqual(lButton.ID, lClone.ID);
+
+      // An embedded model stores the selected page one-based; the copy selects the same page.
+      lModel.EmbeddedIDDModel = true;
+      DLGTabContainer lTabs = (DLGTabContainer)TestSupport.Add(lModel, lRoot, "CATDlgTabContainer");
+      lTabs.AddPage();
+      lTabs.AddPage();
+      DLGTabContainer lTabsCopy = (DLGTabContainer)DLGModelPersistence.StringToWidget(DLGModelPersistence.WidgetToString(lTabs), lModel);
+      Assert.Same(lTabsCopy.Children[1], lTabsCopy.ActivePage);
+      Assert.Equal(1, lTabsCopy.SelectedPage);
     }
 
     [Fact]

@@ -291,7 +291,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model.Persistence
 					
 					// Floating properties are skipped here, just as on save, so they never
 					// round-trip through the node.
-					if( lWidget.IsFloatingProperty(lName) )
+					if( lWidget != null && lWidget.IsFloatingProperty(lName) )
 					{
 						continue;
 					}
@@ -391,7 +391,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model.Persistence
 				{
 					VSDProperty lProperty = (VSDProperty)lPropertyDesc;
 
-					if( lWidget.IsFloatingProperty(lProperty.Name) )
+					if( lWidget != null && lWidget.IsFloatingProperty(lProperty.Name) )
 					{
 						continue;
 					}
@@ -487,7 +487,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model.Persistence
 					return "false";
 			}
 			else
-				return iValue.ToString();
+				return Convert.ToString( iValue, System.Globalization.CultureInfo.InvariantCulture );
 		}
 		
 		private object AttributeFromString( string iValue, Type iType )
@@ -502,13 +502,13 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model.Persistence
 			}
 			else if( iType == typeof( int ) )
 			{
-				// Numbers are parsed with the current culture, the same culture ToString used when
-				// saving.
-				return int.Parse( iValue );
+				// Numbers are parsed with the invariant culture, the same culture AttributeToString
+				// used when saving.
+				return int.Parse( iValue, System.Globalization.CultureInfo.InvariantCulture );
 			}
 			else if( iType == typeof( double ) )
 			{
-				return double.Parse( iValue );
+				return double.Parse( iValue, System.Globalization.CultureInfo.InvariantCulture );
 			}
 			else if( iType == typeof( bool ) )
 			{
@@ -599,9 +599,10 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model.Persistence
 					
 					// Names resolve through _loadedWidgets. NodeToWidget fills it with this
 					// container's children before this method runs, so a tab line can reference
-					// only widgets loaded as children somewhere in the tree. The root is never
-					// registered.
-					DLGWidget lWidget = _loadedWidgets[ lWidgetName ];
+					// only widgets loaded as children somewhere in the tree; any other name is
+					// skipped. The root is never registered.
+					DLGWidget lWidget;
+					_loadedWidgets.TryGetValue( lWidgetName, out lWidget );
 					
 					if( lWidget != null )
 					{
@@ -651,7 +652,8 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model.Persistence
 				{
 					string lWidgetName = lAttachListItem.GetValue();
 					
-					DLGWidget lWidget = _loadedWidgets[ lWidgetName ];
+					DLGWidget lWidget;
+					_loadedWidgets.TryGetValue( lWidgetName, out lWidget );
 					
 					if( lWidget != null )
 					{

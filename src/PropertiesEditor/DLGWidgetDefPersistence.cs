@@ -197,8 +197,6 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model.PropertiesEditor
                 vExportDataNode.SetProperty("Toolbox", vToolboxNode);
             }
             
-            // Visible is never written for properties or callbacks, so after a reload every one of
-            // them reads as visible.
             VSDModelObject vMetaModelNode = new VSDModelObject(VSDModelObjectType.Container);
             vExportDataNode.SetProperty("MetaModel", vMetaModelNode);
             {
@@ -240,6 +238,8 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model.PropertiesEditor
                 vPropDefNode.SetAttribute("Default", p.DefaultValue);
                 if (p.Mergeable) vPropDefNode.SetAttribute("Mergeable", "true");
                 else vPropDefNode.SetAttribute("Mergeable", "false");
+                if (p.Visible) vPropDefNode.SetAttribute("Visible", "true");
+                else vPropDefNode.SetAttribute("Visible", "false");
     			vPropDefNode.SetAttribute("Category", p.Category);
     			vPropDefNode.SetAttribute("Description", p.Description);
                 vPropertiesNode.SetProperty(p.Name, vPropDefNode);
@@ -254,6 +254,8 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model.PropertiesEditor
                 vCallbackDefNode.SetAttribute("Type", p.Delegate);
                 if (p.Mergeable) vCallbackDefNode.SetAttribute("Mergeable", "true");
                 else vCallbackDefNode.SetAttribute("Mergeable", "false");
+                if (p.Visible) vCallbackDefNode.SetAttribute("Visible", "true");
+                else vCallbackDefNode.SetAttribute("Visible", "false");
                 vCallbackDefNode.SetAttribute("Category", p.Category);
                 vCallbackDefNode.SetAttribute("Description", p.Description);
                 vCallbacksNode.SetProperty(p.Name, vCallbackDefNode);
