@@ -416,8 +416,10 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
                     System.Drawing.Image temp = System.Drawing.Image.FromFile(filepath);
 
                     // The bitmap is copied and the loaded image disposed so the file on disk is
-                    // not held open.
+                    // not held open. The copy from an earlier path is disposed once replaced.
+                    System.Drawing.Image previous = result;
                     result = new System.Drawing.Bitmap(temp);
+                    if (previous != null) previous.Dispose();
 
                     temp.Dispose();
                     temp = null;
