@@ -521,6 +521,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
       {
         value = dlg.SelectedIcon;
       }
+      dlg.Dispose();
       return value;
     }
     public override void PaintValue(System.Drawing.Design.PaintValueEventArgs e)

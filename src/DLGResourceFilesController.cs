@@ -221,6 +221,9 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
 		/// </summary>
 		private void Initialize()
 		{
+			// What an earlier activation left watching is released first.
+			Release();
+
             _fileWatcher = new FileSystemWatcher(_resourcesFullPath);
             _fileWatcher.NotifyFilter = NotifyFilters.FileName | NotifyFilters.LastWrite;
             _fileWatcher.Changed += new FileSystemEventHandler(_fileWatcher_Changed);
@@ -269,6 +272,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
                 _fileWatcher.Changed -= new FileSystemEventHandler(_fileWatcher_Changed);
                 _fileWatcher.Deleted -= new FileSystemEventHandler(_fileWatcher_Deleted);
                 _fileWatcher.Renamed -= new RenamedEventHandler(_fileWatcher_Renamed);
+                _fileWatcher.Dispose();
                 _fileWatcher = null;
 			}
 			if (_NlsTimer != null)
@@ -279,7 +283,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
 			if (_RscTimer != null)
 			{
 				_RscTimer.Tick -= new EventHandler(_RscTimer_Elapsed);
-				_NlsTimer = null;
+				_RscTimer = null;
 			}
 			if (NlsDocument != null)
 			{
@@ -289,6 +293,10 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
 			{
                 RscDocument = null;
 			}
+			if (_VSEnvironment != null)
+			{
+                _VSEnvironment.DocumentOpened -= new VSDDocumentOpenedHandler(_VSEnvironment_DocumentOpened);
+			}
 			_initialized = false;
 		}
 
@@ -297,9 +305,9 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
         //-------------------------------------------------------------
 		public void ActivateResourceHandling(string ModuleResources)
 		{
-			// Nothing happens when resources are already handled for the same module, so a
-			// repeated request does not reload the model or create new subscriptions.
-			if (_fileInfo.HandleResources && _fileInfo.ModuleResources.CompareTo(ModuleResources) == 0)
+			// Nothing happens when resources are already handled, unlocked, for the same module, so
+			// a repeated request does not reload the model or create new subscriptions.
+			if (_fileInfo.HandleResources && !_resourcesLocked && _fileInfo.ModuleResources.CompareTo(ModuleResources) == 0)
             {
                 return;
             }
@@ -326,6 +334,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
                 _initialized = true;
                 UpdateResourceFiles();
 
+                _documentHandler.Saving -= new CancelEventHandler(_documentHandler_Saving);
                 _documentHandler.Saving += new CancelEventHandler(_documentHandler_Saving);
             }
             catch (VSDErrorException e)
@@ -358,6 +367,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
 
 				Initialize();
 
+				_documentHandler.Saving -= new CancelEventHandler(_documentHandler_Saving);
 				_documentHandler.Saving += new CancelEventHandler(_documentHandler_Saving);
 
 				_resourcesLocked = false;
@@ -898,8 +908,8 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
             }
             catch
             {
-                // Any read failure becomes CannotReadResourceFile; the reader is left unclosed on
-                // that path.
+                // Any read failure becomes CannotReadResourceFile, once the reader is closed.
+                if (fileReader != null) fileReader.Close();
                 throw new VSDErrorException("IDDDesignerMsg", "CannotReadResourceFile");
             }
             if (fileReader != null)
@@ -937,6 +947,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
             }
             catch
             {
+                if (fileReader != null) fileReader.Close();
                 throw new VSDErrorException("IDDDesignerMsg", "CannotReadResourceFile");
             }
             if (fileReader != null)
@@ -953,11 +964,11 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
                 // Compared case-insensitively, since Windows paths are. Renames are reported just
                 // like changes and deletions; the timer handler then checks whether the file still
                 // exists.
-                if (e.FullPath.ToLower() == _nlsDocumentName.ToLower())
+                if (e.FullPath.ToLower() == _nlsDocumentName.ToLower() || e.OldFullPath.ToLower() == _nlsDocumentName.ToLower())
                 {
                     _invokeService.Invoke(new MethodInvoker(OnNlsFileChanged));
                 }
-                else if (e.FullPath.ToLower() == _rscDocumentName.ToLower())
+                else if (e.FullPath.ToLower() == _rscDocumentName.ToLower() || e.OldFullPath.ToLower() == _rscDocumentName.ToLower())
                 {
                     _invokeService.Invoke(new MethodInvoker(OnRscFileChanged));
                 }
@@ -1169,7 +1180,10 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
 
                 if (nlsBufferContent != nlsDocumentContent)
                 {
+                    // Unhooked as in UpdateResourceFiles: the buffer's own text is no outside edit.
+                    _nlsDocument.Modified -= new EventHandler(_nlsDocument_Modified);
                     _nlsDocument.SetText(nlsBufferContent);
+                    _nlsDocument.Modified += new EventHandler(_nlsDocument_Modified);
                 }
             }
             else if (iDocumentName.ToLower() == _rscDocumentName.ToLower())
@@ -1182,7 +1196,9 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
 
                 if (rscBufferContent != rscDocumentContent)
                 {
+                    _rscDocument.Modified -= new EventHandler(_rscDocument_Modified);
                     _rscDocument.SetText(rscBufferContent);
+                    _rscDocument.Modified += new EventHandler(_rscDocument_Modified);
                 }
             }
         }
