@@ -36,9 +36,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
       if (_fullPosition.Contains(iPos)) return true;
       if (_widget.IsMenuContainer)
       {
-        // The cast is guarded by IsMenuContainer; the object step lets the compiler accept a
-        // conversion it cannot prove statically.
-        DLGMenuContainer vMenu = (DLGMenuContainer)(object)_widget;
+        DLGMenuContainer vMenu = (DLGMenuContainer)_widget;
         if (vMenu.ContentPosition.Contains(iPos)) return true;
       }
       return false;

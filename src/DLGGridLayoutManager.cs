@@ -179,7 +179,6 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
         /// </summary>
         public override void UpdateLayout() {
             _designerData = _designModel.TempWidgetData;
-            DLGLayoutContainer currentContainer;
             if (_designerData != null) {
                 // The edit data is shared by the design model. It is ignored unless the drag is
                 // over this container.
@@ -190,9 +189,6 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
             // keep their old values.
             _currentGridData = new DLGGridData();
             _drawingGridData = new DLGGridData();
-            if (_containerType == DLGGridContainerType.GridLayout) {
-                currentContainer = (DLGLayoutContainer)_container;
-            }
             CalculateDrawingGridConstraints();
             ComputeGrid();
             UpdateWidgetsPosition();
@@ -531,7 +527,6 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
         /// and row 0 get no left or top trim.
         /// </summary>
         private Rectangle GetFullWidgetRectangle(DLGGridData iGridData, DLGGridLayoutConstraint iConstraint, Size iMinSize) {
-            Rectangle rect = new Rectangle();
             int col = iConstraint.Col;
             int row = iConstraint.Row;
             int height = iConstraint.Height;
@@ -546,7 +541,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
             if (col + width <= iGridData.Cols) w_decal = _container.InterColSize / 2;
             int h_decal = 0;
             if (row + height <= iGridData.Rows) h_decal = _container.InterRowSize / 2;
-            rect = new Rectangle(iGridData.GetColPosition(col) + x_decal, iGridData.GetRowPosition(row) + y_decal,
+            Rectangle rect = new Rectangle(iGridData.GetColPosition(col) + x_decal, iGridData.GetRowPosition(row) + y_decal,
                 iGridData.GetColPosition(col + width) - iGridData.GetColPosition(col) - w_decal - x_decal,
                 iGridData.GetRowPosition(row + height) - iGridData.GetRowPosition(row) - h_decal - y_decal);
             return rect;
@@ -606,18 +601,18 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
             int row;
             // A 5-pixel band on each side of a row boundary counts as a separator hit. The
             // returned value is then a boundary index from 0 to Rows, not a row.
-            if (iPixelPos < _currentGridData.GetRowPosition(0) + 5) {
+            if (iPixelPos < _currentGridData.GetRowPosition(0) + _interSize) {
                 oBeforeRow = true;
                 return 0;
             }
             for (row = 0; row < _currentGridData.Rows; row++) {
                 // Inside a row and more than 5 pixels from its lower boundary, so this is a plain
                 // cell.
-                if (iPixelPos < _currentGridData.GetRowPosition(row + 1) - 5) {
+                if (iPixelPos < _currentGridData.GetRowPosition(row + 1) - _interSize) {
                     oBeforeRow = false;
                     return row;
                 }
-                if (iPixelPos < _currentGridData.GetRowPosition(row + 1) + 5) {
+                if (iPixelPos < _currentGridData.GetRowPosition(row + 1) + _interSize) {
                     oBeforeRow = true;
                     return row + 1;
                 }
@@ -637,16 +632,16 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
         public int GetColWithInterCol(int iPixelPos, out bool oBeforeCol) {
             int col;
             // The same 5-pixel separator bands as GetRowWithInterRow, on the column axis.
-            if (iPixelPos < _currentGridData.GetColPosition(0) + 5) {
+            if (iPixelPos < _currentGridData.GetColPosition(0) + _interSize) {
                 oBeforeCol = true;
                 return 0;
             }
             for (col = 0; col < _currentGridData.Cols; col++) {
-                if (iPixelPos < _currentGridData.GetColPosition(col + 1) - 5) {
+                if (iPixelPos < _currentGridData.GetColPosition(col + 1) - _interSize) {
                     oBeforeCol = false;
                     return col;
                 }
-                if (iPixelPos < _currentGridData.GetColPosition(col + 1) + 5) {
+                if (iPixelPos < _currentGridData.GetColPosition(col + 1) + _interSize) {
                     oBeforeCol = true;
                     return col + 1;
                 }

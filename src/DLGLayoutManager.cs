@@ -28,8 +28,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
     public DLGWidget GetSelectedWidget(Point iPos)
     {
       DLGWidget vSelectedWidget = null;
-      DLGContainer vChild = _container;
-      foreach (DLGWidget vWidget in vChild.DisplayedChildren)
+      foreach (DLGWidget vWidget in _container.DisplayedChildren)
       {
         // Fully designed widgets are hit-tested as single widgets rather than searched into.
         if (vWidget.IsContainer && !(vWidget is DLGFullyDesignedWidget))
@@ -61,8 +60,8 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
       // their parent.
       if (vSelectedWidget == null)
       {
-        if (vChild.LayoutData.Contains(iPos))
-          vSelectedWidget = vChild;
+        if (_container.LayoutData.Contains(iPos))
+          vSelectedWidget = _container;
       }
       return vSelectedWidget;
     }
@@ -74,8 +73,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
     public DLGContainer FindContainer(Point iPos)
     {
       DLGContainer vSelectedContainer = null;
-      DLGContainer vChild = _container;
-      foreach (DLGWidget vWidget in vChild.DisplayedChildren)
+      foreach (DLGWidget vWidget in _container.DisplayedChildren)
       {
         if (vWidget.IsContainer && !(vWidget is DLGFullyDesignedWidget))
         {
@@ -92,8 +90,8 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
       }
       if (vSelectedContainer == null)
       {
-        if (vChild.LayoutData.Contains(iPos))
-          vSelectedContainer = vChild;
+        if (_container.LayoutData.Contains(iPos))
+          vSelectedContainer = _container;
       }
       return vSelectedContainer;
     }
