@@ -75,19 +75,19 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
       this._iconsList.DoubleClick += new System.EventHandler(this._iconsList_DoubleClick);
       _searchBtn.Click += new System.EventHandler(this._searchBtn_Click);
       _searchTb.KeyDown += new System.Windows.Forms.KeyEventHandler(this._searchTb_KeyDown);
-      _searchTb.GotFocus += new EventHandler(this._searchBtn_GotFocus);
-      _searchTb.LostFocus += new EventHandler(this._searchBtn_LostFocus);
+      _searchTb.GotFocus += new EventHandler(this._searchTb_GotFocus);
+      _searchTb.LostFocus += new EventHandler(this._searchTb_LostFocus);
     }
 
     /// <summary>
     /// While the search box has focus Enter runs the search; when it leaves, Enter goes back to
     /// accepting the dialog.
     /// </summary>
-    private void _searchBtn_GotFocus(Object sender, EventArgs e)
+    private void _searchTb_GotFocus(Object sender, EventArgs e)
     {
       this.AcceptButton = _searchBtn;
     }
-    private void _searchBtn_LostFocus(Object sender, EventArgs e)
+    private void _searchTb_LostFocus(Object sender, EventArgs e)
     {
       this.AcceptButton = _okButton;
     }
@@ -117,10 +117,10 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
     {
       String expr = _searchTb.Text;
       expr = expr.Trim();
-      List<DLGIconFile> _iconList = _fullIconList;
+      List<DLGIconFile> iconList = _fullIconList;
       if (!(expr == ""))
       {
-        _iconList = new List<DLGIconFile>();
+        iconList = new List<DLGIconFile>();
         // The text is lowered and escaped first, then only the escaped wildcards are turned back
         // into regex: ? is any one character, * any run, ^ and $ anchor the start and end. For
         // example "btn*ok" becomes "btn.*ok", which also matches "mybtn_ok" because the pattern is
@@ -146,7 +146,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
           // Names are lowered before matching, so the search ignores case.
           if (search.IsMatch(ifile.Name.ToLower()))
           {
-            _iconList.Add(ifile);
+            iconList.Add(ifile);
           }
         }
       }
@@ -159,7 +159,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
       _iconsList.SelectedIndexChanged -= new System.EventHandler(this._iconsList_SelectedIndexChanged);
 
       _iconsList.Items.Clear();
-      foreach (DLGIconFile iFile in _iconList)
+      foreach (DLGIconFile iFile in iconList)
       {
         ListViewItem litem = new ListViewItem(iFile.Name);
         litem.Tag = iFile.FullName;
@@ -264,7 +264,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
 
       // build the icon list
       _fullIconList.Clear();
-      List<String> _iconsPath = new List<String>();
+      List<String> iconsPaths = new List<String>();
       String item = (String)this._resPathList.Items[this._resPathList.SelectedIndex];
 
       // "All" scans both the icons and normal folders of every path and ignores the radio buttons.
@@ -275,22 +275,22 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
         for (int i = 0; i <this._resPathList.Items.Count -1; i++)
         {
           String v = (String)this._resPathList.Items[i];
-          _iconsPath.Add(v + "\\resources\\graphic\\icons");
+          iconsPaths.Add(v + "\\resources\\graphic\\icons");
           // Icons in a normal/ directory
-          _iconsPath.Add(v + "\\resources\\graphic\\icons\\normal");
+          iconsPaths.Add(v + "\\resources\\graphic\\icons\\normal");
         }
       }
       else
       {
         if (_normalDirBtn.Checked)
           // Icons in a normal/ directory
-          _iconsPath.Add(item + "\\resources\\graphic\\icons\\normal");
+          iconsPaths.Add(item + "\\resources\\graphic\\icons\\normal");
         else
-          _iconsPath.Add(item + "\\resources\\graphic\\icons");
+          iconsPaths.Add(item + "\\resources\\graphic\\icons");
       }
 
       Dictionary<String, bool> icons = new Dictionary<String, bool>();
-      foreach (String iPath in _iconsPath)
+      foreach (String iPath in iconsPaths)
       {
         if (Directory.Exists(iPath))
         {
@@ -528,11 +528,11 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
     {
       //enumerate through the selection to get a chance to have the icon
       //this is done only if all selected objects have the same value
-      String i_value = null;
+      String iconName = null;
       DLGWidget widget = e.Context.Instance as DLGWidget;
       if (widget != null)
       {
-        i_value = (String)widget.GetValue(e.Context.PropertyDescriptor.Name);
+        iconName = (String)widget.GetValue(e.Context.PropertyDescriptor.Name);
       }
       else if (e.Context.Instance != null && e.Context.Instance is IEnumerable)
       {
@@ -545,11 +545,11 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
           if (widget == null)
             widget = swidget;
           String val = (String)swidget.GetValue(e.Context.PropertyDescriptor.Name);
-          if (i_value == null)
-            i_value = val;
+          if (iconName == null)
+            iconName = val;
           else
           {
-            if (i_value != val)
+            if (iconName != val)
             {
               // one has a different value, we don't display
               return;
@@ -558,14 +558,14 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
         }
       }
       // A null value, or an empty selection, draws nothing.
-      if (i_value == null)
+      if (iconName == null)
         return;
       if (widget == null)
         return;
       //then get the icon and display it
-      Image i_Icon = widget.ResourceHandler.GetIcon(i_value);
-      if (i_Icon != null)
-        e.Graphics.DrawImage(i_Icon, e.Bounds);
+      Image icon = widget.ResourceHandler.GetIcon(iconName);
+      if (icon != null)
+        e.Graphics.DrawImage(icon, e.Bounds);
     }
     #endregion
   }

@@ -270,8 +270,8 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
                         
                         if (valuesMustBeEqual)
                         {
-                           string nlsResValue = widget.GetValue(property) as string;
-                           if (value.Value != nlsResValue)
+                           string rscResValue = widget.GetValue(property) as string;
+                           if (value.Value != rscResValue)
                            {
                               // Here we assume that resources are the reference,
                               // so we continue to use the rsc value
@@ -434,7 +434,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
                oPath = iWidget.Name;
             else
                oPath = iWidget.Name + "." + oPath;
-            GetWidgetPath((DLGWidget)iWidget.ParentContainer, ref oPath);
+            GetWidgetPath(iWidget.ParentContainer, ref oPath);
            }
         }
         /// <summary>
