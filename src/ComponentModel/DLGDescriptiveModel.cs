@@ -572,10 +572,10 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model.ComponentModel
 				throw new NotSupportedException("Delegate declaration without name");
 			}
 
-			VSDDelegate		just		 = new VSDDelegate(name);
-			just.ReturnType				 = delegateDesc.ReturnType;
-			just.Arguments				 = delegateDesc.Arguments;
-			_componentController.RegisterDelegate(name, just);
+			VSDDelegate		vsdDelegate		 = new VSDDelegate(name);
+			vsdDelegate.ReturnType				 = delegateDesc.ReturnType;
+			vsdDelegate.Arguments				 = delegateDesc.Arguments;
+			_componentController.RegisterDelegate(name, vsdDelegate);
 		}
 
 		internal VSDComponentDescriptor GetWidgetDescriptor(string iWidgetType)

@@ -65,16 +65,16 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model.Persistence
 					string callbackName = callbackModelObject.GetAttribute ("Name");
 
 					string delegateName = callbackModelObject.GetAttribute ("Type");
-					VSDDelegate iDelegate = descriptiveModel.ComponentsData.GetDelegate (delegateName);
-					if (iDelegate == null)
+					VSDDelegate callbackDelegate = descriptiveModel.ComponentsData.GetDelegate (delegateName);
+					if (callbackDelegate == null)
 					{
 						// An unknown or missing "Type" name falls back to the default command
 						// method delegate, so a callback still gets a handler type; if that lookup
 						// also fails, a null delegate is passed on.
-						iDelegate = descriptiveModel.ComponentsData.GetDelegate("CATCommandMethod");
+						callbackDelegate = descriptiveModel.ComponentsData.GetDelegate("CATCommandMethod");
 					}
 
-					callbackController.CreateCallbackCode (callbackName, userCode, iDelegate);
+					callbackController.CreateCallbackCode (callbackName, userCode, callbackDelegate);
 				}
 			}
 		}

@@ -180,16 +180,14 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model.Persistence
 					{
 						LoadGridResizableData( lGridLayoutModel, lLayoutContainer.GridModel );
 					}
+					VSDModelObject lTabLayoutData = iNode.GetProperty( "TabulationLayoutData" );
+					if( lTabLayoutData != null )
 					{
-						VSDModelObject lTabLayoutData = iNode.GetProperty( "TabulationLayoutData" );
-						if( lTabLayoutData != null )
-						{
-							LoadTabLayout( lTabLayoutData, lLayoutContainer.TabulationLayoutData );
-							// This runs only after the tab lines and their attachments are in
-							// place, so the layout manager rebuilds from the loaded tabulation
-							// data.
-							lLayoutContainer.LayoutManager.FromTabulationLayout();
-						}
+						LoadTabLayout( lTabLayoutData, lLayoutContainer.TabulationLayoutData );
+						// This runs only after the tab lines and their attachments are in
+						// place, so the layout manager rebuilds from the loaded tabulation
+						// data.
+						lLayoutContainer.LayoutManager.FromTabulationLayout();
 					}
 				}
 			}
@@ -347,10 +345,10 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model.Persistence
 				// nodes recurse into the existing value.
 				foreach( KeyValuePair< string, VSDModelObject > lKeyValue in iNode.Properties )
 				{
-					string		lObjTypeName	= lKeyValue.Key;
+					string		lPropertyName	= lKeyValue.Key;
 					VSDModelObject	lModel		= lKeyValue.Value;
 					
-					PropertyInfo lPropertyInfo = ioObject.GetType().GetProperty( lObjTypeName );
+					PropertyInfo lPropertyInfo = ioObject.GetType().GetProperty( lPropertyName );
 					
 					if( lModel.ModelObjectType == VSDModelObjectType.Attribute )
 					{
@@ -513,7 +511,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model.Persistence
 			else if( iType == typeof( bool ) )
 			{
 				// Any text other than "true", including "True", loads as false.
-				if( (string)iValue == "true" )
+				if( iValue == "true" )
 					return true;
 				else
 					return false;

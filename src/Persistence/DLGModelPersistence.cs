@@ -134,19 +134,19 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model.Persistence
             {
                 // The code model is optional on load, but the design node is passed on even if it
                 // is null.
-                VSDModelObject codeNode = iNode.GetProperty("CodeModel") as VSDModelObject;
+                VSDModelObject codeNode = iNode.GetProperty("CodeModel");
                 if (codeNode != null)
                 {
                     _codePersistence.Load(ioModel, codeNode);
                 }
 
-                VSDModelObject designNode = iNode.GetProperty("DesignModel") as VSDModelObject;
+                VSDModelObject designNode = iNode.GetProperty("DesignModel");
                 _designPersistence.Load(ioModel, designNode);
             }
 
             if (ioModel.HasWidgetDefinition)
             {
-                VSDModelObject exportData = iNode.GetProperty("ExportData") as VSDModelObject;
+                VSDModelObject exportData = iNode.GetProperty("ExportData");
                 DLGWidgetDefPersistence.ReadWidget(exportData, ioModel.WidgetDefData);
             }
 
@@ -159,7 +159,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model.Persistence
             // start resource handling and reload resources for the model.
             if (ioModel.HasDesign)
             {
-                VSDModelObject fileInfoNode = iNode.GetProperty("FileInfo") as VSDModelObject;
+                VSDModelObject fileInfoNode = iNode.GetProperty("FileInfo");
                 if (fileInfoNode != null)
                 {
                     DLGFileInfoPersistence.LoadFileInfo(fileInfoNode, ioModel);

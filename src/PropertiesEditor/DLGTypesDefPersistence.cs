@@ -105,8 +105,8 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model.PropertiesEditor
                 {
                     foreach (DLGDelegateDef d in iTypesData.DelegatesList)
                     {
-                        VSDModelObject vEnumDefNode = GetDelegateNode(d);
-                        vDelegatesListNode.ListItems.Add(vEnumDefNode);
+                        VSDModelObject vDelegateDefNode = GetDelegateNode(d);
+                        vDelegatesListNode.ListItems.Add(vDelegateDefNode);
                     }
                 }
             }

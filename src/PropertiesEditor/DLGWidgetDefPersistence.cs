@@ -37,12 +37,12 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model.PropertiesEditor
                 ioWidgetData.LightSimulationOnly = true;
             else ioWidgetData.LightSimulationOnly = false;
 
-            VSDModelObject vDesignNode = iNode.GetProperty("Behavior");
-            if (vDesignNode != null)
+            VSDModelObject vBehaviorNode = iNode.GetProperty("Behavior");
+            if (vBehaviorNode != null)
             {
-                ioWidgetData.Behavior.Model = vDesignNode.GetAttribute("Model");
+                ioWidgetData.Behavior.Model = vBehaviorNode.GetAttribute("Model");
 
-                ioWidgetData.Behavior.IconName = vDesignNode.GetAttribute("IconName");
+                ioWidgetData.Behavior.IconName = vBehaviorNode.GetAttribute("IconName");
             }
 
             VSDModelObject vToolboxNode = iNode.GetProperty("Toolbox");
@@ -121,7 +121,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model.PropertiesEditor
             if (vProductionNode == null) return;
             foreach( KeyValuePair<string, VSDModelObject> vKeyVal in vProductionNode.Properties )
             {
-            	VSDModelObject vCodeNode = (VSDModelObject)vKeyVal.Value;
+            	VSDModelObject vCodeNode = vKeyVal.Value;
             	string vProdName = vKeyVal.Key;
                 string vCode = vCodeNode.GetAttribute("Code");
             	ioWidgetData.ProductionCode.SetProductionCode(vProdName,
@@ -208,15 +208,15 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model.PropertiesEditor
             string[] vProductionCodes = iWidgetData.ProductionCode.SupportedProductionCodes;
             if (vProductionCodes != null)
             {
-            	foreach (string iProductionName in vProductionCodes )
+            	foreach (string vProductionName in vProductionCodes )
             	{
             		// The returned DLGCode is dereferenced with no check, so every name listed in
             		// SupportedProductionCodes must have code registered.
-            		DLGCode vProductionCode = iWidgetData.ProductionCode.GetProductionCode( iProductionName );
+            		DLGCode vProductionCode = iWidgetData.ProductionCode.GetProductionCode( vProductionName );
 
             		VSDModelObject vCodeInfoNode = new VSDModelObject(VSDModelObjectType.Container);
             		vCodeInfoNode.SetAttribute("Code", vProductionCode.Code);
-            		vProductionNode.SetProperty(iProductionName, vCodeInfoNode);
+            		vProductionNode.SetProperty(vProductionName, vCodeInfoNode);
             	}
             }
             vExportDataNode.SetProperty("Production", vProductionNode);
@@ -227,10 +227,10 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model.PropertiesEditor
         /// not on list order.
         /// </summary>
         private static void GetPropertiesNode(DLGWidgetDef widgetDesc,
-                                              VSDModelObject ioDesignNode)
+                                              VSDModelObject ioMetaModelNode)
         {
             VSDModelObject vPropertiesNode = new VSDModelObject(VSDModelObjectType.Container);
-            ioDesignNode.SetProperty("Properties", vPropertiesNode);
+            ioMetaModelNode.SetProperty("Properties", vPropertiesNode);
             foreach (DLGPropertyDef p in widgetDesc.Properties)
             {
                 VSDModelObject vPropDefNode = new VSDModelObject(VSDModelObjectType.Container);
@@ -247,7 +247,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model.PropertiesEditor
             }
 
             VSDModelObject vCallbacksNode = new VSDModelObject(VSDModelObjectType.Container);
-            ioDesignNode.SetProperty("Callbacks", vCallbacksNode);
+            ioMetaModelNode.SetProperty("Callbacks", vCallbacksNode);
             foreach (DLGCallbackDef p in widgetDesc.Callbacks)
             {
             	VSDModelObject vCallbackDefNode = new VSDModelObject(VSDModelObjectType.Container);
