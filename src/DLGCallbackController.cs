@@ -157,8 +157,8 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
 
         public void InitializeCallbacks(DLGWidget iRootWidget)
         {
-            PropertyDescriptorCollection child = iRootWidget.GetEventProperties();
-            foreach (PropertyDescriptor pd in child)
+            PropertyDescriptorCollection eventProperties = iRootWidget.GetEventProperties();
+            foreach (PropertyDescriptor pd in eventProperties)
             {
                 VSDCallbackProperty vsdPropDesc = pd as VSDCallbackProperty;
                 if (vsdPropDesc == null)
@@ -183,9 +183,9 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
             if (iRootWidget.IsContainer)
             {
                 DLGContainer cont = (DLGContainer)iRootWidget;
-                foreach (DLGWidget child1 in cont.Children)
+                foreach (DLGWidget child in cont.Children)
                 {
-                    InitializeCallbacks(child1);
+                    InitializeCallbacks(child);
                 }
             }
         }
@@ -314,10 +314,10 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
 		public void GoToCallbackDefinition(string iMethodName)
 		{
 			if (_serviceProvider == null) return;
-            DLGCallbackCode userCode = _codeModel.FindCallbackCode(iMethodName);
-            if (userCode == null) return;
+            DLGCallbackCode callback = _codeModel.FindCallbackCode(iMethodName);
+            if (callback == null) return;
             VSDIEngineEditorController controller = (VSDIEngineEditorController)_serviceProvider.GetVSDService(typeof(VSDIEngineEditorController));
-            controller.ShowCodeView(userCode.UserCode, "Implementation");
+            controller.ShowCodeView(callback.UserCode, "Implementation");
 		}
 		// ---------------
 		public ICollection GetCompatibleMethods()
@@ -329,8 +329,8 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
 		// call this method when the component is delete or object ids are removed
 		public void ReleaseWidgetCallbacks(DLGWidget iWidget)
 		{
-			PropertyDescriptorCollection child = iWidget.GetEventProperties();
-			foreach (PropertyDescriptor pd in child)
+			PropertyDescriptorCollection eventProperties = iWidget.GetEventProperties();
+			foreach (PropertyDescriptor pd in eventProperties)
 			{
 				string toCheck = (string)pd.GetValue(iWidget);
 				// An event with no value (null or "") has nothing to release.
@@ -377,17 +377,17 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
 			// name is allowed.
 			DLGWidget widget = (DLGWidget)context.Instance;
 			DLGCallbackController controller = widget.CallbackController;
-			List<string> OutParam = new List<string>();
+			List<string> callbackNames = new List<string>();
 			// fill with all valid functions
 			string[] callbacks = controller.CallbackNamesUsed;
 			if (callbacks != null)
 			{
 				foreach (string SingleCallback in callbacks)
 				{
-					OutParam .Add(SingleCallback);
+					callbackNames.Add(SingleCallback);
 				}
 			}
-			return new TypeConverter.StandardValuesCollection(OutParam);
+			return new TypeConverter.StandardValuesCollection(callbackNames);
 		}
 		// --------------------
 		public override bool GetStandardValuesExclusive(ITypeDescriptorContext context)

@@ -1,7 +1,5 @@
 using System.Drawing;
 using System.Windows.Forms;
-using imageTarget = System.Drawing.Image;
-using indicesTarget = System.Drawing.Rectangle;
 
 using com.quavanex.alsavel.codegen.Infra.Interfaces.ComponentModel;
 

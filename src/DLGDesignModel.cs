@@ -174,7 +174,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
             {
                 // A child added before its parent is silently skipped; it is picked up later when
                 // the parent is added and its children are walked.
-                if (!_widgetsList.Contains((DLGWidget)iWidget.ParentContainer))
+                if (!_widgetsList.Contains(iWidget.ParentContainer))
                     return; // Do not add widget if it's parent is not already added
             }
 

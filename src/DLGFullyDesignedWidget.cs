@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using System.Drawing;
 using System.Windows.Forms;
-using indicesTarget = System.Drawing.Rectangle;
 
 using com.quavanex.alsavel.codegen.Infra.Interfaces.ComponentModel;
 using com.quavanex.alsavel.codegen.Dialog.Model.ComponentModel;
@@ -27,8 +26,8 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
             SetMinimalSize(new Size( 20, 20 ));
             _visibleChild = new List<DLGWidget>();
 
-            DLGComponentDescriptor components = (DLGComponentDescriptor)iComponentModel;
-            VSDModelObject designDesc = components.Design;
+            DLGComponentDescriptor descriptor = (DLGComponentDescriptor)iComponentModel;
+            VSDModelObject designDesc = descriptor.Design;
             // The design is built from the descriptor's Design object and placed in a new grid
             // constraint before it is shown.
             _design = DLGModelPersistence.CreateWidgetDesign( designDesc, iDialogModel );

@@ -67,14 +67,14 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
         /// <summary>
         /// Same filter as AddChild, returning a localized message instead of showing it.
         /// </summary>
-        public override bool CanAddChild( DLGWidget iWidget, out string iErrorMessage )
+        public override bool CanAddChild( DLGWidget iWidget, out string oErrorMessage )
         {
-            iErrorMessage = "";
+            oErrorMessage = "";
             if( iWidget.Behavior != DLGBehaviorType.PushButton &&
                 iWidget.Behavior != DLGBehaviorType.CheckButton &&
                 iWidget.Behavior != DLGBehaviorType.Void )
             {
-                iErrorMessage = VSDGlobalResourceHandler.GetMessage("IDDDesignerMsg", "InvalidIconBoxChild");
+                oErrorMessage = VSDGlobalResourceHandler.GetMessage("IDDDesignerMsg", "InvalidIconBoxChild");
                 return false;
             }
             return true;

@@ -66,11 +66,11 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
         return 0;
 
       DLGSitedCallback c = (DLGSitedCallback)obj;
-      int index = _owner.Site.Name.CompareTo(c._owner.Site.Name);
-      if (index != 0)
-        return index;
+      int result = _owner.Site.Name.CompareTo(c._owner.Site.Name);
+      if (result != 0)
+        return result;
       else
-        return _callbackName.CompareTo(c._callbackName); ;
+        return _callbackName.CompareTo(c._callbackName);
     }
   }
 }

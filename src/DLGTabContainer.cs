@@ -27,12 +27,12 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
 		{
 			get
 			{
-				Object AsObject = GetValue("SelectedPage");
-				if (AsObject == null)
+				Object storedValue = GetValue("SelectedPage");
+				if (storedValue == null)
 					return 0;
-				if (_dialogModel.EmbeddedIDDModel && (int)AsObject > 0)
-					return (int)AsObject - 1;
-				return (int)AsObject;
+				if (_dialogModel.EmbeddedIDDModel && (int)storedValue > 0)
+					return (int)storedValue - 1;
+				return (int)storedValue;
 			}
 			set
 			{
@@ -76,10 +76,10 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
 		{
 			if (iPropertyName == "SelectedPage")
 			{
-                Object Selected= GetValue("SelectedPage");
-				if ((Selected == null) || (!(Selected is int)))
+                Object storedValue= GetValue("SelectedPage");
+				if ((storedValue == null) || (!(storedValue is int)))
 					return;
-				int selected = (int)Selected;
+				int selected = (int)storedValue;
 				if (_dialogModel.EmbeddedIDDModel && selected > 0) selected--;
 				// A stored index outside the current children is ignored, so loading before the
 				// pages exist leaves no active page.

@@ -50,8 +50,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
     protected DLGWidget(DLGDialogModel iDialogModel, VSDComponentDescriptor iComponentModel)
       : base(iComponentModel)
     {
-      // A direct cast is used here, so a descriptor of any other type throws right away; the "as"
-      // cast below then always succeeds.
+      // A direct cast is used here, so a descriptor of any other type throws right away.
       DLGComponentDescriptor lComponentModel = (DLGComponentDescriptor)iComponentModel;
 
       // Name is given a value without going through the Name setter, so the design model is not
@@ -60,8 +59,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
       _behavior = lComponentModel.Behavior.Model;
       _type = iComponentModel.ClassName;
 
-      DLGComponentDescriptor lModel = iComponentModel as DLGComponentDescriptor;
-      _version = lModel.Version;
+      _version = lComponentModel.Version;
 
       _dialogModel = iDialogModel;
       if (iDialogModel != null)
@@ -999,11 +997,11 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
 
     /// <summary>
     /// <param name="iWidget">new child widget to check</param>
-    /// <param name="iErrorMessage">error message to be potentially displayed</param>
+    /// <param name="oErrorMessage">error message to be potentially displayed</param>
     /// </summary>
-    public virtual bool CanAddChild(DLGWidget iWidget, out string iErrorMessage)
+    public virtual bool CanAddChild(DLGWidget iWidget, out string oErrorMessage)
     {
-      iErrorMessage = "";
+      oErrorMessage = "";
       return true;
     }
     /// <summary>
@@ -1289,9 +1287,9 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
       }
       else
       {
-        DLGLayoutContainer lRootContainer = (DLGLayoutContainer)_parentContainer;
+        DLGLayoutContainer lParentContainer = (DLGLayoutContainer)_parentContainer;
 
-        DLGGridResizableModel lGrid = lRootContainer.GridModel;
+        DLGGridResizableModel lGrid = lParentContainer.GridModel;
         if (lHorizontallyResizable)
         {
           // The columns this container covers in the parent grid run from Col to Col + Width - 1;
@@ -1336,7 +1334,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
         }
         // This recursion climbs one layout level per call and stops at a parent that is not a
         // layout container, at a parent with nothing resizable, or when there is no parent.
-        lRootContainer.UpdateResizableState();
+        lParentContainer.UpdateResizableState();
       }
     }
   }

@@ -119,13 +119,12 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
     /// Gives the widget and, through containers, every descendant a fresh GUID, so a pasted copy
     /// never shares an ID with its source.
     /// </summary>
-    private static void UpdateID(DLGWidget retWidget)
+    private static void UpdateID(DLGWidget iWidget)
     {
-      retWidget.ID = Guid.NewGuid().ToString();
-      if (retWidget is DLGContainer)
+      iWidget.ID = Guid.NewGuid().ToString();
+      if (iWidget is DLGContainer)
       {
-        DLGContainer container = (DLGContainer)retWidget;
-        foreach (DLGWidget w in retWidget.Children)
+        foreach (DLGWidget w in iWidget.Children)
           UpdateID(w);
       }
     }
