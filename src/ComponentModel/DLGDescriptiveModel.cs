@@ -572,9 +572,9 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model.ComponentModel
 				throw new NotSupportedException("Delegate declaration without name");
 			}
 
-			VSDDelegate		vsdDelegate		 = new VSDDelegate(name);
-			vsdDelegate.ReturnType				 = delegateDesc.ReturnType;
-			vsdDelegate.Arguments				 = delegateDesc.Arguments;
+			VSDDelegate		vsdDelegate	 = new VSDDelegate(name);
+			vsdDelegate.ReturnType			 = delegateDesc.ReturnType;
+			vsdDelegate.Arguments			 = delegateDesc.Arguments;
 			_componentController.RegisterDelegate(name, vsdDelegate);
 		}
 
