@@ -501,7 +501,7 @@ namespace com.quavanex.alsavel.codegen.Dialog.Model
 			string ResourcesModule = ModuleResources;
 
 			// "CNext" is treated the same as an empty module name.
-			if ( ModuleResources == "CNext" ) ResourcesModule = "" ;
+			if ( ModuleResources == _defaultResourcesPath ) ResourcesModule = "" ;
 			DirectoryInfo frameworkDir = null;
 			if( ResourcesModule == "" ){
 				frameworkDir = new DirectoryInfo( _workspaceInfo.WorkspacePath + "\\" + _workspaceInfo.FrameworkName );
